@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum CustomizationState
+{
+    Body, Glass, Rim, Engine, Steering, Tire
+}

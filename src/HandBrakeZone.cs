@@ -1,0 +1,33 @@
+using UnityEngine;
+
+//----------------------------------------------------------------------------------------------
+/**
+ *	Type: Class
+ */
+[RequireComponent( typeof( Collider ) )]
+public class HandBrakeZone : MonoBehaviour {
+    public HandBrakeZone() {
+    }
+	//---------------------------------------------------------
+	// Start
+	//---------------------------------------------------------
+    private void Start() {
+		this.gameObject.layer = LayerMask.NameToLayer( "Car Trigger" );
+	
+	}
+
+	//---------------------------------------------------------
+	// OnTriggerStay
+	//---------------------------------------------------------
+	void OnTriggerStay( Collider other )
+	{
+		GI_RaceDriverAIController aic	= other.transform.parent.GetComponent< GI_RaceDriverAIController >( );
+		
+		if ( aic == null )
+		{
+			return;
+		}
+		
+		aic.SetHandBrakeOverride( );
+	}
+}

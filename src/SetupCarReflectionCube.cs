@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SetupCarReflectionCube : MonoBehaviour 
+{
+    
+    public Material BodyMaterial;
+
+    void Start() 
+    {
+        
+    }
+}

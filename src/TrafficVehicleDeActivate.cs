@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TrafficVehicleDeActivate : MonoBehaviour {
+
+    void OnBecameInvisible()
+    {
+        Destroy(gameObject, 1f);
+    }
+}
