@@ -50,7 +50,7 @@ public class MenuManager : MonoBehaviour {
 			if (gameManager.Profile.IsSuperOfferConsumed && SuperOfferPanel != null) {
 				SuperOfferPanel.SetActive(false);
 			}
-			else if (SuperOfferPanel != null && gameManager.Profile.IsAllCarsUnlocked && gameManager.Profile.IsAllCarsUnlocked) {
+			else if (SuperOfferPanel != null && gameManager.Profile.IsAllCarsUnlocked && gameManager.Profile.IsAllTracksUnlocked) {
 				SuperOfferPanel.SetActive(false);
 			}
 			else if(TracksOfferPanel != null) {

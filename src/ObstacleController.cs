@@ -32,7 +32,7 @@ public class ObstacleController : MonoBehaviour
 		{
 			rigidBody.interpolation = RigidbodyInterpolation.None;
 			rigidBody.Sleep();
-			trafficMngr.RemoveVehicle(gameObject);
+			trafficMngr.RemoveRoadBlock(gameObject);
 		}
 	}
 }

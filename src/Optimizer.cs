@@ -48,6 +48,14 @@ public class Optimizer : MonoBehaviour
 		{
 			avgFPS = totalFPSCount/sampleCount;
 			sampleCount = 0;
+			totalFPSCount = 0;
+
+			if(avgFPS < AcceptableFPS)
+			{
+				Time.timeScale = 0;
+				AudioListener.pause = true;
+				OptimizationPanel.SetActive(true);
+			}
 		}
 			
 	}

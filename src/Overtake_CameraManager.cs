@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-public class Overtake_CameraManager : MonoBehaviour 
+public class Overtake_CameraManager : GI_RaceCameraManager 
 {
 	public List<GI_RaceCamera_Base> Cameras;
 
@@ -24,6 +24,7 @@ public class Overtake_CameraManager : MonoBehaviour
 			
 			if(tempCam == null)
 				continue;
+			tempCam.SetCameraManager(this);
 			if(tempCam.name.Contains("Camera Mount"))
 			{
 				tempCam.Target = carObject.transform.Find(tempCam.name);
@@ -49,6 +50,11 @@ public class Overtake_CameraManager : MonoBehaviour
 			selectedCameraIndex = 0;
 		}
 		Cameras[selectedCameraIndex].gameObject.SetActive(true);
+	}
+
+	public override void NextCamera()
+	{
+		ChangeCamera();
 	}
 
 	public GI_RaceCamera_Base GetSelectedCamera()

@@ -232,6 +232,7 @@ public class Overtake_GameManager : MonoBehaviour
         Overtakes = 0;
         TotalDistance = 0;
         TotalTime = 0;
+        Profile.SelectedCarIndex = SelectedCarIndex;
 
         requestedScene = Tracks[SelectedTrackIndex].SceneName;
         Application.LoadLevel(LoadingScene);

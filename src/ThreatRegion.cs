@@ -1,0 +1,9 @@
+public enum ThreatRegion
+{
+    Front, Left, Right, LongRange, Merge
+}
+
+public enum GI_RaceCamera_CameraType
+{
+    Trigger
+}
