@@ -359,9 +359,14 @@ public static class Scenes
         track.PlayerCarPosition = Obj("PlayerCarPosition").transform;
         track.PlayerCarPosition.position = new Vector3(0, 0, 10);
         track.StartingGrid = grid;
-        track.StartingWall = Obj("StartingWall");
+        BoxCollider wall = Add<BoxCollider>("StartingWall");
+        wall.isTrigger = true;
+        wall.size = new Vector3(12, 2, 1);
+        wall.tag = "WrongSideOfTrack";
+        track.StartingWall = wall.gameObject;
         track.TrackTilesPrefab = new List<GameObject> { Tile(0), Tile(1) };
         track.GasPedal = Pedal("GasPedal", hud, 1000);
+        track.GasPedal.gameObject.SetActive(false);
         track.BrakePedal = Pedal("BrakePedal", hud, 0);
         track.HandBrake = Pedal("HandBrake", hud, 250);
         track.SpeedoMeter = Add<Image>("SpeedoMeter", hud);

@@ -31,23 +31,11 @@ public class GI_RaceDriverController : MonoBehaviour
         carController = GetComponent<CarController>();
 
         // The race starts paused, with the control panel open for this car.
-        if (Overtake_ControlOptions.Instance != null)
-        {
-            Overtake_ControlOptions.Instance.Init(trackBulderRef, this);
-        }
+        Overtake_ControlOptions.Instance.Init(trackBulderRef, this);
     }
 
     void Update()
     {
-        if (carController == null)
-        {
-            carController = GetComponent<CarController>();
-            if (carController == null)
-            {
-                return;
-            }
-        }
-
         Touch[] touches = Input.touches;
 
         carController.throttle = (AutoGas || IsPressed(ThrottleButton, touches)) ? 1f : 0f;
@@ -68,11 +56,6 @@ public class GI_RaceDriverController : MonoBehaviour
 
     bool IsPressed(GI_RaceDriverController_TouchButton button, Touch[] touches)
     {
-        if (button == null || button.texture == null || touches == null)
-        {
-            return false;
-        }
-
         for (int i = 0; i < touches.Length; i++)
         {
             if (button.texture.HitTest(touches[i].position))

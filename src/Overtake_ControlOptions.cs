@@ -86,6 +86,7 @@ public class Overtake_ControlOptions : MonoBehaviour
     }
     public void StartRacing() {
         settings.SteeringSensitivity = SteeringSensitivitySlider.value;
+        controller.SteeringSensitivity = settings.SteeringSensitivity;
         settings.Save();
         ControlsOptionsPanel.SetActive(false);
         Time.timeScale = 1;

@@ -30,6 +30,7 @@ public abstract class GameTest : IDisposable
     /// <summary>A new start of the game over the same save files.</summary>
     protected void Restart()
     {
+        Assert.Empty(Engine.Errors);
         Host.Start(Saves);
     }
 

@@ -1,8 +1,8 @@
 // Stand-in for the UnityCar vehicle-physics package: a plain stand-in, not the real package. Only the
 // members the game calls. The driver's inputs sit on a CarController (AxisCarController on the car
-// prefab); Drivetrain turns them plainly into forward speed and turning of the car's Rigidbody (or, if
-// the car has none, of its Transform); Axles reports which wheels stand on the ground; CarDynamics
-// keeps the skidmark system; Skidmarks is only a component.
+// prefab); Drivetrain turns them plainly into forward speed and turning of the car's Rigidbody; Axles
+// lists the wheels, which stand on the ground while the car is upright; CarDynamics keeps the
+// skidmark system; Skidmarks is only a component.
 using UnityEngine;
 
 // The driver's inputs: throttle, brake and handbrake 0..1, steering -1 (left) .. 1 (right).
@@ -58,38 +58,16 @@ public class Drivetrain : MonoBehaviour
 
     void FixedUpdate()
     {
-        // Unity runs no physics step while the game is paused.
-        if (Time.timeScale <= 0f)
-        {
-            return;
-        }
-        if (carController == null)
-        {
-            carController = GetComponent<CarController>();
-        }
-        if (body == null)
-        {
-            body = GetComponent<Rigidbody>();
-        }
-
         float deltaTime = Time.fixedDeltaTime;
-        float throttle = 0f, brake = 0f, handbrake = 0f, steering = 0f;
-        if (carController != null)
-        {
-            throttle = Mathf.Clamp01(carController.throttle);
-            brake = Mathf.Clamp01(carController.brake);
-            handbrake = Mathf.Clamp01(carController.handbrake);
-            steering = Mathf.Clamp(carController.steering, -1f, 1f);
-        }
+        float throttle = Mathf.Clamp01(carController.throttle);
+        float brake = Mathf.Clamp01(carController.brake);
+        float handbrake = Mathf.Clamp01(carController.handbrake);
+        float steering = Mathf.Clamp(carController.steering, -1f, 1f);
 
         // Start from the speed the car has now, so pushes from elsewhere (nitro, collisions) are kept.
         Vector3 forward = transform.forward;
-        Vector3 oldVelocity = Vector3.zero;
-        if (body != null)
-        {
-            oldVelocity = body.velocity;
-            velo = Dot(oldVelocity, forward);
-        }
+        Vector3 oldVelocity = body.velocity;
+        velo = Vector3.Dot(oldVelocity, forward);
 
         // The engine pushes only up to topSpeed; it never takes away speed the car already has.
         if (throttle > 0f && velo < topSpeed)
@@ -111,17 +89,9 @@ public class Drivetrain : MonoBehaviour
         }
 
         // Move along the new forward direction; sideways slip is lost, vertical motion (falling) is kept.
-        Vector3 newForward = transform.forward;
-        if (body != null)
-        {
-            Vector3 velocity = newForward * velo;
-            velocity.y += oldVelocity.y - Dot(oldVelocity, forward) * forward.y;
-            body.velocity = velocity;
-        }
-        else
-        {
-            transform.position = transform.position + newForward * (velo * deltaTime);
-        }
+        Vector3 velocity = transform.forward * velo;
+        velocity.y += oldVelocity.y - Vector3.Dot(oldVelocity, forward) * forward.y;
+        body.velocity = velocity;
 
         UpdateGearbox(throttle);
     }
@@ -144,69 +114,25 @@ public class Drivetrain : MonoBehaviour
         rpm = Mathf.Lerp(idleRPM, maxRPM, inGear);
     }
 
-    private static float Dot(Vector3 a, Vector3 b)
+}
+
+// A wheel of the car; it stands on the ground while the car is upright.
+public class Wheel : MonoBehaviour
+{
+    public bool onGroundDown
     {
-        return a.x * b.x + a.y * b.y + a.z * b.z;
+        get { return transform.root.up.y > 0.5f; }
     }
 }
 
-// A wheel of the car; onGroundDown is true while it stands on the ground (kept up to date by Axles).
-public class Wheel : MonoBehaviour
-{
-    public bool onGroundDown = true;
-}
-
-// The car's axles: all its wheels, and whether each is on the ground (here: while the car is upright).
+// The car's axles: all its wheels, the Wheel components in the car's children.
 public class Axles : MonoBehaviour
 {
-    // The wheels: the Wheel components in the car's children, unless a host sets them.
-    public Wheel[] allWheels = new Wheel[0];
-    // The car counts as upright while its up direction's height (transform.up.y) is above this.
-    public float uprightLimit = 0.5f;
+    public Wheel[] allWheels;
 
     void Awake()
     {
-        FindWheels();
-    }
-
-    void Start()
-    {
-        FindWheels();
-        UpdateWheels();
-    }
-
-    void Update()
-    {
-        UpdateWheels();
-    }
-
-    void FixedUpdate()
-    {
-        UpdateWheels();
-    }
-
-    private void FindWheels()
-    {
-        if (allWheels == null || allWheels.Length == 0)
-        {
-            allWheels = GetComponentsInChildren<Wheel>();
-            if (allWheels == null)
-            {
-                allWheels = new Wheel[0];
-            }
-        }
-    }
-
-    private void UpdateWheels()
-    {
-        bool upright = transform.up.y > uprightLimit;
-        for (int i = 0; i < allWheels.Length; i++)
-        {
-            if (allWheels[i] != null)
-            {
-                allWheels[i].onGroundDown = upright;
-            }
-        }
+        allWheels = GetComponentsInChildren<Wheel>();
     }
 }
 
