@@ -121,17 +121,13 @@ namespace UnityEngine
         {
             FrameCount++;
             float dt = FrameTime * Time.timeScale;
-            Time.unscaledDeltaTime = FrameTime;
-            Time.realtimeSinceStartup += FrameTime;
             Time.time += dt;
 
             foreach (Behaviour b in Running())
                 if (!b.started)
                 {
                     b.started = true;
-                    object result = Send(b, "Start");
-                    if (result is IEnumerator routine && b is MonoBehaviour mb)
-                        StartCoroutine(mb, routine, "Start");
+                    Send(b, "Start");
                 }
 
             fixedAccumulator += dt;
@@ -235,11 +231,6 @@ namespace UnityEngine
                 Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " in " + c.GetType().Name + "." + message + "\n" + e.InnerException.StackTrace);
                 return null;
             }
-        }
-
-        internal static object CallByName(MonoBehaviour owner, string methodName)
-        {
-            return Send(owner, methodName);
         }
 
         /// <summary>Sends a message to every running component of an object.</summary>
@@ -387,16 +378,6 @@ namespace UnityEngine
             invokes.Add(new Invocation { Owner = owner, Method = method, At = Time.time + delay });
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.Owner == owner && i.Method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (Invocation i in invokes.ToArray())
@@ -404,22 +385,12 @@ namespace UnityEngine
                     Send(i.Owner, i.Method);
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
-            if (routine == null)
-            {
-                c.done = true;
-                return c;
-            }
+            Coroutine c = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(c);
             Step(c);
             return c;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
-        {
-            coroutines.RemoveAll(c => c.owner == owner && which(c));
         }
 
         static void Step(Coroutine c)
@@ -442,15 +413,8 @@ namespace UnityEngine
                 coroutines.Remove(c);
                 return;
             }
-            object current = c.routine.Current;
-            c.waitingOn = null;
-            c.resumeAt = 0;
-            if (current is WaitForSeconds w)
-                c.resumeAt = Time.time + w.seconds;
-            else if (current is Coroutine inner)
-                c.waitingOn = inner;
-            else if (current is IEnumerator nested)
-                c.waitingOn = StartCoroutine(c.owner, nested, null);
+            WaitForSeconds wait = c.routine.Current as WaitForSeconds;
+            c.resumeAt = wait != null ? Time.time + wait.seconds : 0;
         }
 
         static void RunCoroutines()
@@ -458,8 +422,6 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray())
             {
                 if (c.done || c.steppedFrame == FrameCount || !c.owner || !c.owner.gameObject.activeInHierarchy)
-                    continue;
-                if (c.waitingOn != null && !c.waitingOn.done)
                     continue;
                 if (c.resumeAt > Time.time)
                     continue;

@@ -167,11 +167,6 @@ namespace UnityEngine
                 Engine.ActivationChanged(this, !was);
         }
 
-        public bool CompareTag(string other)
-        {
-            return tag == other;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -277,11 +272,6 @@ namespace UnityEngine
             set { go.tag = value; }
         }
 
-        public bool CompareTag(string other)
-        {
-            return go.tag == other;
-        }
-
         public T GetComponent<T>()
         {
             return go.GetComponent<T>();
@@ -329,10 +319,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return m_Enabled && go.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -342,53 +328,17 @@ namespace UnityEngine
             Engine.AddInvoke(this, methodName, time);
         }
 
-        public void CancelInvoke()
-        {
-            Engine.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
-        }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Engine.StartCoroutine(this, routine, null);
+            return Engine.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return Engine.StartCoroutine(this, (IEnumerator)Engine.CallByName(this, methodName), methodName);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            Engine.StopCoroutines(this, c => c == routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Engine.StopCoroutines(this, c => c.methodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, c => true);
-        }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
-        internal Coroutine waitingOn;
         internal float resumeAt;
         internal int steppedFrame = -1;
         internal bool done;

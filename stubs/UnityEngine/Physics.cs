@@ -200,11 +200,6 @@ namespace UnityEngine
             return Array.IndexOf(names, layerName);
         }
 
-        public static string LayerToName(int layer)
-        {
-            return names[layer] ?? "";
-        }
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -217,7 +212,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void Reset()

@@ -11,14 +11,12 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = 0f;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
         }
@@ -36,7 +34,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -48,16 +45,6 @@ namespace UnityEngine
 
         public static Touch[] touches { get; set; } = new Touch[0];
         public static Vector3 acceleration { get; set; }
-
-        public static int touchCount
-        {
-            get { return touches.Length; }
-        }
-
-        public static Touch GetTouch(int index)
-        {
-            return touches[index];
-        }
 
         public static bool GetKey(KeyCode key)
         {
@@ -91,7 +78,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Application

@@ -25,12 +25,6 @@ namespace UnityEngine
             set { m_LocalRotation = value; }
         }
 
-        public Vector3 localScale
-        {
-            get { return m_LocalScale; }
-            set { m_LocalScale = value; }
-        }
-
         public Vector3 position
         {
             get { return parentTransform == null ? m_LocalPosition : parentTransform.TransformPoint(m_LocalPosition); }
@@ -145,20 +139,10 @@ namespace UnityEngine
             return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         /// <summary>Moves by a vector given in this transform's own axes.</summary>
         public void Translate(Vector3 translation)
         {
             position += rotation * translation;
-        }
-
-        public void Rotate(Vector3 eulerAngles)
-        {
-            localRotation = localRotation * Quaternion.Euler(eulerAngles);
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -166,11 +150,6 @@ namespace UnityEngine
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             position = point + q * (position - point);
             rotation = q * rotation;
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            rotation = Quaternion.LookRotation(worldPosition - position);
         }
 
         public IEnumerator GetEnumerator()
