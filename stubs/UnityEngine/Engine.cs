@@ -216,20 +216,19 @@ namespace UnityEngine
 
         /// <summary>Calls a message on a component by name, as Unity does, with its argument where the
         /// method takes one; exceptions are logged, not thrown.</summary>
-        internal static object Send(Component c, string message, object arg = null, bool hasArg = false)
+        internal static void Send(Component c, string message, object arg = null, bool hasArg = false)
         {
             MethodInfo m = (hasArg ? Find(c.GetType(), message, 1) : null) ?? Find(c.GetType(), message, 0);
             if (m == null)
-                return null;
+                return;
             try
             {
-                return m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
+                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
             }
             catch (TargetInvocationException e)
             {
                 Errors.Add(e.InnerException);
                 Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " in " + c.GetType().Name + "." + message + "\n" + e.InnerException.StackTrace);
-                return null;
             }
         }
 
@@ -276,7 +275,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (!loading && c.gameObject.activeInHierarchy && !c.gameObject.isPrefab)
+            if (!loading && c.gameObject.activeInHierarchy)
                 Activate(c);
         }
 
@@ -330,22 +329,6 @@ namespace UnityEngine
         {
             if (!obj)
                 return;
-            if (obj is Component c)
-            {
-                if (c is Transform)
-                {
-                    DestroyNow(c.gameObject);
-                    return;
-                }
-                Deactivate(c);
-                if (c.awoken)
-                    Send(c, "OnDestroy");
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-                coroutines.RemoveAll(r => r.owner == c);
-                invokes.RemoveAll(i => i.Owner == c);
-                return;
-            }
             if (obj is GameObject go)
             {
                 List<Transform> tree = Subtree(go.transform);

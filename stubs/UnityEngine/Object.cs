@@ -108,10 +108,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false)
         {
             Engine.Register(this);
@@ -220,26 +216,20 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            Collect(transform, includeInactive, found);
+            Collect(transform, found);
             return found.ToArray();
         }
 
-        static void Collect<T>(Transform t, bool includeInactive, List<T> found)
+        static void Collect<T>(Transform t, List<T> found)
         {
-            if (!includeInactive && !t.gameObject.activeInHierarchy)
+            if (!t.gameObject.activeInHierarchy)
                 return;
             found.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t.children)
-                Collect(child, includeInactive, found);
+                Collect(child, found);
         }
     }
 
@@ -277,29 +267,14 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return go.GetComponents<T>();
-        }
-
         public T GetComponentInParent<T>()
         {
             return go.GetComponentInParent<T>();
         }
 
-        public T GetComponentInChildren<T>()
+        public T[] GetComponentsInChildren<T>()
         {
-            return go.GetComponentInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return go.GetComponentsInChildren<T>(includeInactive);
+            return go.GetComponentsInChildren<T>();
         }
     }
 
