@@ -392,7 +392,6 @@ namespace UnityEngine
             }
             if (!more)
             {
-                c.done = true;
                 coroutines.Remove(c);
                 return;
             }
@@ -404,7 +403,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (c.done || c.steppedFrame == FrameCount || !c.owner || !c.owner.gameObject.activeInHierarchy)
+                if (c.steppedFrame == FrameCount || !c.owner || !c.owner.gameObject.activeInHierarchy)
                     continue;
                 if (c.resumeAt > Time.time)
                     continue;
@@ -412,13 +411,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Instantiate: a deep copy of an object tree, as Unity copies serialized fields;
+        /// <summary>Instantiate of a GameObject: a deep copy of its tree, as Unity copies serialized fields;
         /// references inside the tree point at the copies.</summary>
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
-            if (!(original is GameObject) && !(original is Component))
-                return CloneAsset(original);
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            GameObject source = (GameObject)original;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
             GameObject copy = CopyTree(source, null, map, pairs);
@@ -426,7 +423,7 @@ namespace UnityEngine
             if (source.isPrefab)
                 copy.activeSelfValue = true;
             foreach (KeyValuePair<Component, Component> pair in pairs)
-                CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map, true);
+                CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
             if (position.HasValue)
                 copy.transform.position = position.Value;
             if (rotation.HasValue)
@@ -435,16 +432,6 @@ namespace UnityEngine
                 foreach (Transform t in Subtree(copy.transform))
                     if (t.gameObject.activeInHierarchy)
                         Awaken(t.gameObject);
-            return original is GameObject ? (Object)copy : (Object)map[original];
-        }
-
-        static Object CloneAsset(Object original)
-        {
-            Object copy = (Object)RuntimeHelpers.GetUninitializedObject(original.GetType());
-            for (Type t = original.GetType(); t != null; t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(copy, f.GetValue(original));
-            copy.name = original.name + "(Clone)";
             return copy;
         }
 
@@ -478,12 +465,12 @@ namespace UnityEngine
             return copy;
         }
 
-        static void CopyFields(object from, object to, Type type, Dictionary<object, object> map, bool serializedOnly)
+        static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
         {
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || (serializedOnly && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)))
                         continue;
                     object value;
                     if (CopyValue(f.GetValue(from), map, out value))
@@ -549,7 +536,7 @@ namespace UnityEngine
                 ? Activator.CreateInstance(type, true)
                 : RuntimeHelpers.GetUninitializedObject(type);
             map[value] = instance;
-            CopyFields(value, instance, type, map, true);
+            CopyFields(value, instance, type, map);
             copy = instance;
             return true;
         }

@@ -316,7 +316,6 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal float resumeAt;
         internal int steppedFrame = -1;
-        internal bool done;
     }
 
     public class YieldInstruction
