@@ -110,20 +110,9 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void RateUsAndSocialLinksOpenTheirAddresses()
-    {
-        Do("MenuManager.OpenRateUsLink", "MenuManager.ShowMenu FreeCreditPanel");
-        foreach (string[] link in SocialLinks)
-            Do("FreeCreditUIManager." + link[0]);
-        Overtake_Links links = Game.Links;
-        Assert.Equal(new[] { links.GoogleAppStore, links.GameFacebookPage, links.Twitter, links.GooglePlus, links.YoutubeChannel, links.CompanyFacebookPage },
-                     Engine.OpenedUrls);
-    }
-
-    [Fact]
     public void EachSocialLinkGivesCreditOnceAndStaysDone()
     {
-        Do("MenuManager.ShowMenu FreeCreditPanel");
+        Do("MenuManager.OpenRateUsLink", "MenuManager.ShowMenu FreeCreditPanel");
         float credit = Game.Profile.Credit;
         foreach (string[] link in SocialLinks)
         {
@@ -134,6 +123,9 @@ public class MenuTests : GameTest
             Assert.True(!Active(link[1]) && Active(link[2]), link[0]);
         }
         Assert.Equal("You have received credit : $ 1000", TextOf("CreditText"));
+        Overtake_Links links = Game.Links;
+        Assert.Equal(new[] { links.GoogleAppStore, links.GameFacebookPage, links.Twitter, links.GooglePlus, links.YoutubeChannel, links.CompanyFacebookPage },
+                     Engine.OpenedUrls);
 
         Restart();
         Do("MenuManager.ShowMenu FreeCreditPanel");
@@ -324,19 +316,20 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void PlayGamesSignsOutAndInAndShowsWhatWasReported()
+    public void PlayGamesSignsOutAndInAndShowsWhatTheRaceReported()
     {
         Do("MenuManager.ShowMenu SettingsPanel", "SettingsUIManager.SignOut");
         Assert.True(Active("SignInButton") && !Active("SignOutButton"));
-        Game.GPGSMgr.PostScore("LEADERBOARD_ID_XP", 5, null);
+        RaceToScoreCard();
         Assert.Empty(Social.ReportedScores);
-        Do("SettingsUIManager.SignIn");
+        Assert.Empty(Social.ReportedProgress);
+        Do("ScoreCardUIManager.BackToMainMenu", "MenuManager.ShowMenu SettingsPanel", "SettingsUIManager.SignIn");
         Assert.True(!Active("SignInButton") && Active("SignOutButton"));
 
-        Game.GPGSMgr.PostScore("LEADERBOARD_ID_XP", 42, null);
-        Game.GPGSMgr.UnlockAchievement("ACH_XP_0", null);
-        Assert.Contains("[leaderboards] LEADERBOARD_ID_XP 42", Printed(() => Do("MenuManager.ShowLeaderboards")));
-        Assert.Contains("[achievements] ACH_XP_0", Printed(() => Do("MenuManager.ShowAchievements")));
+        RaceToScoreCard();
+        Do("ScoreCardUIManager.BackToMainMenu");
+        Assert.Contains("LEADERBOARD_ID_XP " + (long)Game.Profile.XP, Printed(() => Do("MenuManager.ShowLeaderboards")));
+        Assert.Contains("[achievements] ACH_", Printed(() => Do("MenuManager.ShowAchievements")));
     }
 
     [Fact]

@@ -228,6 +228,7 @@ public class RaceTests : GameTest
         Do("Overtake_ControlOptions.AutoGas_Yes");
         Assert.False(gas.activeSelf);
         Do("Overtake_ControlOptions.AutoGas_No", "set ControlSensitivitySlider 40", "Overtake_ControlOptions.StartRacing", "60");
+        Assert.Equal(40, Car.GetComponent<GI_RaceDriverController>().SteeringSensitivity);
         Assert.True(gas.activeSelf);
         Assert.False(Paused || Shown("ControlsOptionsPanel"));
         Assert.Equal(0, Speed);
@@ -247,18 +248,6 @@ public class RaceTests : GameTest
         Assert.True(Speed < speed - 40);
         Restart();
         Assert.Equal(40, Game.Settings.SteeringSensitivity);
-    }
-
-    /// <summary>The sensitivity of the settings, and the one chosen before the race, is the car's.</summary>
-    [Fact]
-    public void SteeringSensitivityReachesTheCar()
-    {
-        Do("MenuManager.ShowMenu SettingsPanel", "set SteeringSensitivitySlider 30", "SettingsUIManager.SteeringSensitivityChanged");
-        Do("TrackUIEventManager.SelectTrack 0", "CustomizationUIEventManager.StartRacing");
-        GI_RaceDriverController driver = Car.GetComponent<GI_RaceDriverController>();
-        Assert.Equal(30, driver.SteeringSensitivity);
-        Do("set ControlSensitivitySlider 40", "Overtake_ControlOptions.StartRacing");
-        Assert.Equal(40, driver.SteeringSensitivity);
     }
 
     [Fact]

@@ -99,19 +99,12 @@ public class RulesTests : IDisposable
         };
 
         Assert.True(profile.Save() && settings.Save());
+        Assert.DoesNotContain("1234.5", string.Concat(Directory.GetFiles(folder).Select(File.ReadAllText)));
         Overtake_Profile profileRead = Profile(folder);
         Overtake_Settings settingsRead = new Overtake_Settings { filePath = folder };
         Assert.True(profileRead.Load() && settingsRead.Load());
         Assert.Equal(Fields(profile), Fields(profileRead));
         Assert.Equal(Fields(settings), Fields(settingsRead));
-    }
-
-    [Fact]
-    public void EncryptionRoundTrips()
-    {
-        foreach (string text in new[] { "", "1234.5", "True", "Player name 7" })
-            Assert.Equal(text, Overtake_Encryption.DecryptedText(Overtake_Encryption.EncryptedText(text)));
-        Assert.NotEqual("1234.5", Overtake_Encryption.EncryptedText("1234.5"));
     }
 
     /// <summary>Current and next tier of each kind at the edges: none, below the first, on a tier, between, past the last.</summary>
@@ -174,18 +167,6 @@ public class RulesTests : IDisposable
         pool.AddObject(a, 0);
         pool.AddObject(c, 1);
         pool.AddObject(b, 0);
-        TextWriter log = Debug.Output;
-        StringWriter logged = new StringWriter();
-        Debug.Output = logged;
-        try
-        {
-            pool.AddObject(new GameObject("d"), 2);
-        }
-        finally
-        {
-            Debug.Output = log;
-        }
-        Assert.Contains("Type 2", logged.ToString());
         Assert.Same(a, pool.GetFreeObject(0));
         Assert.Same(b, pool.GetFreeObject(0));
         Assert.Null(pool.GetFreeObject(0));

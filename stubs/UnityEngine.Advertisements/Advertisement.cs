@@ -1,8 +1,8 @@
 // A stand-in for Unity Ads (UnityEngine.Advertisements), an ad service: NOT the real thing.
 // It serves no ads. It prints each ad it "shows" and each banner shown or hidden.
 // A placement is ready only after Load, and no longer once it was shown, until it is loaded again.
-// A shown ad reports Advertisement.NextShowResult (Finished, "watched to the end", unless the host
-// or a test sets it to Skipped or Failed; the value stays until it is set again).
+// A shown ad reports Advertisement.NextShowResult (Finished, "watched to the end", unless a test
+// sets it to Skipped or Failed; the value stays until it is set again).
 // Only the members the game's AdsManager calls are here, shaped on the Unity Ads API.
 using System;
 using System.Collections.Generic;

@@ -13,55 +13,30 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable, NonConsumable, Subscription
+        Consumable, NonConsumable
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable, NoProductsAvailable, AppNotKnown
+        NoProductsAvailable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
+        ProductUnavailable, PaymentDeclined
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete, Pending
-    }
-
-    public class ProductDefinition
-    {
-        public string id { get; private set; }
-        public ProductType type { get; private set; }
-
-        internal ProductDefinition(string id, ProductType type)
-        {
-            this.id = id;
-            this.type = type;
-        }
+        Complete
     }
 
     public class Product
     {
-        public ProductDefinition definition { get; private set; }
-
-        internal Product(ProductDefinition definition)
-        {
-            this.definition = definition;
-        }
     }
 
     public class PurchaseEventArgs
     {
-        public Product purchasedProduct { get; private set; }
-
-        internal PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
     }
 
     public interface IExtensionProvider
@@ -97,7 +72,7 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
+        internal readonly List<string> Products = new List<string>();
 
         private ConfigurationBuilder()
         {
@@ -110,7 +85,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            Products.Add(new ProductDefinition(id, type));
+            Products.Add(id);
             return this;
         }
     }
@@ -139,12 +114,12 @@ namespace UnityEngine.Purchasing
             private readonly IStoreListener listener;
             private readonly Dictionary<string, Product> products = new Dictionary<string, Product>();
 
-            public StoreController(IStoreListener listener, List<ProductDefinition> definitions)
+            public StoreController(IStoreListener listener, List<string> ids)
             {
                 this.listener = listener;
-                foreach (ProductDefinition definition in definitions)
+                foreach (string id in ids)
                 {
-                    products[definition.id] = new Product(definition);
+                    products[id] = new Product();
                 }
             }
 
@@ -159,7 +134,7 @@ namespace UnityEngine.Purchasing
                 else if (Pays)
                 {
                     Console.WriteLine("[Unity IAP stand-in] purchase of '" + productId + "': paid (test)");
-                    listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    listener.ProcessPurchase(new PurchaseEventArgs());
                 }
                 else
                 {

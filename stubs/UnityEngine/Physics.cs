@@ -9,12 +9,12 @@ namespace UnityEngine
 {
     public enum RigidbodyInterpolation
     {
-        None, Interpolate, Extrapolate
+        None, Interpolate
     }
 
     public enum ForceMode
     {
-        Force, Acceleration, Impulse, VelocityChange
+        Force, Acceleration, Impulse
     }
 
     public class Rigidbody : Component
@@ -134,42 +134,27 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision
     {
         public Collider collider;
-        public Rigidbody rigidbody;
-        public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
 
         public GameObject gameObject
         {
             get { return collider.gameObject; }
         }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public Vector3 normal;
         public float distance;
 
         public Rigidbody rigidbody
         {
             get { return collider.attachedRigidbody; }
-        }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
         }
     }
 
@@ -182,11 +167,6 @@ namespace UnityEngine
         {
             get { return m_Mask; }
             set { m_Mask = value; }
-        }
-
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.m_Mask;
         }
 
         public static implicit operator LayerMask(int mask)
@@ -273,8 +253,8 @@ namespace UnityEngine
                 Tell(b, bodyB, "OnTrigger" + phase, a);
                 return;
             }
-            Tell(a, bodyA, "OnCollision" + phase, Contact(a, b, bodyA, bodyB, boxA, boxB));
-            Tell(b, bodyB, "OnCollision" + phase, Contact(b, a, bodyB, bodyA, boxB, boxA));
+            Tell(a, bodyA, "OnCollision" + phase, Contact(a, b, boxA, boxB));
+            Tell(b, bodyB, "OnCollision" + phase, Contact(b, a, boxB, boxA));
         }
 
         static void Tell(Collider self, Rigidbody body, string message, object arg)
@@ -286,7 +266,7 @@ namespace UnityEngine
 
         /// <summary>What 'self' is told of touching 'other': the contact point in the middle of the overlap,
         /// its normal pointing from the other towards self along the axis of least overlap.</summary>
-        static Collision Contact(Collider self, Collider other, Rigidbody selfBody, Rigidbody otherBody, Bounds selfBox, Bounds otherBox)
+        static Collision Contact(Collider self, Collider other, Bounds selfBox, Bounds otherBox)
         {
             Vector3 lo = new Vector3(Math.Max(selfBox.min.x, otherBox.min.x), Math.Max(selfBox.min.y, otherBox.min.y), Math.Max(selfBox.min.z, otherBox.min.z));
             Vector3 hi = new Vector3(Math.Min(selfBox.max.x, otherBox.max.x), Math.Min(selfBox.max.y, otherBox.max.y), Math.Min(selfBox.max.z, otherBox.max.z));
@@ -299,14 +279,10 @@ namespace UnityEngine
                 normal = new Vector3(0, 0, Math.Sign(away.z) >= 0 ? 1 : -1);
             else
                 normal = new Vector3(0, Math.Sign(away.y) >= 0 ? 1 : -1, 0);
-            Vector3 selfVelocity = selfBody != null ? selfBody.velocity : Vector3.zero;
-            Vector3 otherVelocity = otherBody != null ? otherBody.velocity : Vector3.zero;
             return new Collision
             {
                 collider = other,
-                rigidbody = otherBody,
-                relativeVelocity = selfVelocity - otherVelocity,
-                contacts = new[] { new ContactPoint { point = (lo + hi) * 0.5f, normal = normal, thisCollider = self, otherCollider = other } }
+                contacts = new[] { new ContactPoint { point = (lo + hi) * 0.5f, normal = normal, thisCollider = self } }
             };
         }
 
@@ -325,7 +301,7 @@ namespace UnityEngine
                 if (!hit || distance < hitInfo.distance)
                 {
                     hit = true;
-                    hitInfo = new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction };
+                    hitInfo = new RaycastHit { collider = c, distance = distance };
                 }
             }
             return hit;

@@ -24,12 +24,12 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Escape = 27
+        Escape = 27
     }
 
     public enum TouchPhase
     {
-        Began, Moved, Stationary, Ended, Canceled
+        Stationary
     }
 
     public struct Touch
@@ -84,11 +84,6 @@ namespace UnityEngine
     {
         public static string loadedLevelName { get; internal set; } = "";
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         /// <summary>Loads the scene at the end of this frame, through the builder the host registered for it.</summary>
         public static void LoadLevel(string name)
         {
@@ -109,22 +104,19 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Where log lines go (the host's error stream unless it says otherwise).</summary>
-        public static TextWriter Output = Console.Error;
-
         public static void Log(object message)
         {
-            Output.WriteLine(message);
+            Console.Error.WriteLine(message);
         }
 
         public static void LogWarning(object message)
         {
-            Output.WriteLine("Warning: " + message);
+            Console.Error.WriteLine("Warning: " + message);
         }
 
         public static void LogError(object message)
         {
-            Output.WriteLine("Error: " + message);
+            Console.Error.WriteLine("Error: " + message);
         }
 
         public static void DrawLine(Vector3 start, Vector3 end)
@@ -186,7 +178,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float spatialBlend;
-        public bool loop;
         bool playing;
 
         public bool isPlaying
@@ -215,10 +206,6 @@ namespace UnityEngine
     }
 
     public class Texture2D : Texture
-    {
-    }
-
-    public class Sprite : Object
     {
     }
 
@@ -256,7 +243,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
 
         public Material material
@@ -292,9 +278,7 @@ namespace UnityEngine
     /// <summary>A touch button drawn on the screen: pixelInset is its rectangle in screen pixels.</summary>
     public class GUITexture : Behaviour
     {
-        public Texture texture;
         public Rect pixelInset;
-        public Color color = Color.gray;
 
         public bool HitTest(Vector3 screenPosition)
         {
@@ -304,7 +288,6 @@ namespace UnityEngine
 
     public class CanvasGroup : Component
     {
-        public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
     }

@@ -10,7 +10,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -22,11 +21,6 @@ namespace UnityEngine
         class LocalUser : ILocalUser
         {
             public bool authenticated { get; set; }
-
-            public string userName
-            {
-                get { return authenticated ? "Local Player" : ""; }
-            }
 
             public void Authenticate(Action<bool> callback)
             {
