@@ -328,7 +328,7 @@ public class MenuTests : GameTest
 
         RaceToScoreCard();
         Do("ScoreCardUIManager.BackToMainMenu");
-        Assert.Contains("LEADERBOARD_ID_XP " + (long)Game.Profile.XP, Printed(() => Do("MenuManager.ShowLeaderboards")));
+        Assert.Contains("[leaderboards] LEADERBOARD_ID_XP " + (long)Game.Profile.XP, Printed(() => Do("MenuManager.ShowLeaderboards")));
         Assert.Contains("[achievements] ACH_", Printed(() => Do("MenuManager.ShowAchievements")));
     }
 
