@@ -29,7 +29,7 @@ public class CarBoxTrigger : CarTriggerBase {
 			if(speed < 0.00000001f) { return; }
 			AIController.RegisterFrontThreat(ColliderRegion, other.transform.parent.gameObject, other, Trigger);
 		}
-		else if(ColliderRegion == ThreatRegion.Merge && DC.GetNavigationMode() != GI_RaceDriverNavigationMode.Recovery) {
+		else if(ColliderRegion == ThreatRegion.Merge && (DC == null || DC.GetNavigationMode() != GI_RaceDriverNavigationMode.Recovery)) {
 			if(speed < 0.00000001f) { return; }
 			AIController.RegisterFrontThreat(ColliderRegion, other.transform.parent.gameObject, other, Trigger);
 		}

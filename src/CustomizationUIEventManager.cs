@@ -64,6 +64,7 @@ public class CustomizationUIEventManager : MonoBehaviour
         {
             Destroy(selectedCarObj.transform.GetChild(index).gameObject);
         }
+        Destroy(selectedCarObj);
     }
 
     void CreateCarObj()

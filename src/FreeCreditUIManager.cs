@@ -133,7 +133,7 @@ public class FreeCreditUIManager : MonoBehaviour {
 					if(CreditText)
 						CreditText.text = CreditMsg + "500";
 				}
-				else
+				else if(CreditText)
 					CreditText.text = "Sorry, something happened. Please try again later.";
 			});
 		} 

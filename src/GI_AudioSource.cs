@@ -43,9 +43,12 @@ public class GI_AudioSource
 		if(Manager!=null && Source!=null)
 		{
 			Source.volume=Volume*Manager.GetTrackVolume(Track)*Manager.GetTrackVolumeScale(track);
-			Source.loop=SoundData.Loop;
-			Source.maxDistance=SoundData.Distance;
-			Source.clip=SoundData.Audio;
+			if(SoundData!=null)
+			{
+				Source.loop=SoundData.Loop;
+				Source.maxDistance=SoundData.Distance;
+				Source.clip=SoundData.Audio;
+			}
 			Source.playOnAwake=false;
 		}
 	}
@@ -114,7 +117,7 @@ public class GI_AudioSource
 
 	public void ResetVolume()
 	{
-		SetVolume(InitialVolume);
+		SetVolume(InitialVolume,false);
 	}		
 	
 	public bool IsPlaying()

@@ -192,7 +192,7 @@ public class GI_ClosingCredits : MonoBehaviour {
 			FadingOut = true;
 			StartCoroutine(QuitApplication(4.0f, 3.0f));
 		}
-		else if(Input.anyKeyDown && AbortEnabled) {
+		else if(Input.anyKeyDown && AbortEnabled && !FadingOut) {
 			if(AudioManager) { AudioManager.StopMusic(2.5f); }
 			FadingOut = true;
 			StartCoroutine(QuitApplication(0.0f, 2.5f));

@@ -81,6 +81,7 @@ public class GI_RaceCamera_Base : MonoBehaviour {
 
             LookaheadLength = OffsetVector.magnitude * ( 1 / SpeedSampleFrequency ) * ProjectionScale;
             PrevPos = MyTransform.position;
+            SpeedTimer = 0;
 
             OffsetVector = OffsetVector.normalized * LookaheadLength;
         }

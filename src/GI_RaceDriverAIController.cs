@@ -795,7 +795,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
             {
                 if (radarThreat.tiGameObject != null)
                 {
-                    int carMask = LayerMask.NameToLayer("Car");
+                    int carMask = 1 << LayerMask.NameToLayer("Car");
                     var lastAveragedEdge = 1f;
                     var radarBounds = radarThreat.tiCollider.bounds;
 
@@ -1737,7 +1737,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
     {
         if (ConnectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
         {
-            yield return null;
+            yield break;
         }
 
         ResettingCar = true;

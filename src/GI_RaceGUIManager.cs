@@ -657,6 +657,22 @@ public class GI_RaceGUIManager : MonoBehaviour
 
         GUI.matrix = unscaledGUIMatrix;
 
+        // Gauges, drawn at the screen's own scale
+        if (ShowGauges)
+        {
+            if (Screen.height < 768)
+            {
+                DisplaySpeedo_LowRes(distanceGauge);
+            }
+            else if (Screen.height < 1050)
+            {
+                DisplaySpeedo_MedRes(distanceGauge);
+            }
+            else
+            {
+                DisplaySpeedo_HiRes(distanceGauge);
+            }
+        }
 
         //#####################################################################
 
@@ -672,7 +688,10 @@ public class GI_RaceGUIManager : MonoBehaviour
 			    CurrentMessage = null;
 		    }
 	    }
-	    MessageTimer += Time.deltaTime;
+	    if (Event.current.type == EventType.Repaint)
+	    {
+		    MessageTimer += Time.deltaTime;
+	    }
 
 	    // Do the next message if there is one that needs to render
 	    if (CurrentMessage == null && Messages.Count > 0)
@@ -810,11 +829,11 @@ public class GI_RaceGUIManager : MonoBehaviour
             GUI.DrawTextureWithTexCoords(BrakingLight_ScreenRect_MED, SpeedoGaugesMED, BrakingLight_TexRect_GREEN);
         }
 
-        if (steeringHealth < 65)
+        if (steeringHealth < 30)
         {
             GUI.DrawTextureWithTexCoords(SteeringLight_ScreenRect_MED, SpeedoGaugesMED, SteeringLight_TexRect_RED);
         }
-        else if (steeringHealth < 85)
+        else if (steeringHealth < 75)
         {
             GUI.DrawTextureWithTexCoords(SteeringLight_ScreenRect_MED, SpeedoGaugesMED, SteeringLight_TexRect_AMBER);
         }

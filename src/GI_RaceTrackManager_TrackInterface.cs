@@ -26,8 +26,8 @@ public class GI_RaceTrackManager_TrackInterface
 	{
 		Rotation 	= rot;
 		Width	=width;
-		SetPosition		(pos,castlayers);
 		GI_Math.LocalAxisFromQuaternion(rot,out Right,out Up,out Look);
+		SetPosition		(pos,castlayers);
 	}
 
 	public void SetPosition(Vector3 pos,LayerMask castmask)
@@ -102,6 +102,7 @@ public class GI_RaceTrackManager_TrackInterface
 	{
 		Width=w;
 		CalculateWallNodes();
+		RecalculateRaceLineNodes();
 	}
 
 	public void SetRotation(Quaternion rot)

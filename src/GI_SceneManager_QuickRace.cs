@@ -230,7 +230,10 @@ public class GI_SceneManager_QuickRace : MonoBehaviour
                     {
                         // Get the photo object number
                         int selectedRaceNumber = 0;
-                        int.TryParse(hitInfo.transform.name, out selectedRaceNumber);
+                        if (!int.TryParse(hitInfo.transform.name, out selectedRaceNumber))
+                        {
+                            break;
+                        }
 
                         // get the data
                         GI_Race RaceData = GameManager.GetRaceData(selectedRaceNumber);
@@ -279,6 +282,8 @@ public class GI_SceneManager_QuickRace : MonoBehaviour
     //------------------------------------------------------------------------
     IEnumerator LoadQuickRace(GameObject targetObject)
     {
+        Loading = true;
+
         // Animate the object dragging itself to the center of the screen
         float period = 1.0f;
         float timer = 0.0f;
@@ -349,8 +354,6 @@ public class GI_SceneManager_QuickRace : MonoBehaviour
                 t.gameObject.SetActive(true);
             }
         }
-
-        Loading = true;
 
         // YAY! Start the quick race
         GameManager.RenderRaceGUI = true;

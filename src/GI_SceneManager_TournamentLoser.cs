@@ -88,7 +88,7 @@ public class GI_SceneManager_TournamentLoser : MonoBehaviour {
 			TextMesh text = FooterTextTransform.GetComponent< TextMesh >( );
 			if ( text != null )
 			{
-				text.text	= "Winner : You";
+				text.text	= "Loser : You";
 			}
 		}
 		

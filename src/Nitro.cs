@@ -97,7 +97,7 @@ public class Nitro : MonoBehaviour
 	else
 	{
 		if (NitroCurrentPoints < MaxNitroPoints)
-			NitroCurrentPoints += NitroFillRate + (0.05f / Mathf.Clamp(1 + NitroFillRate * Time.deltaTime, 0, MaxNitroPoints));
+			NitroCurrentPoints = Mathf.Min(NitroCurrentPoints + NitroFillRate + (0.05f / Mathf.Clamp(1 + NitroFillRate * Time.deltaTime, 0, MaxNitroPoints)), MaxNitroPoints);
 		}
 
 		if (NitroBar != null)

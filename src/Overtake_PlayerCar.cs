@@ -61,6 +61,10 @@ public class Overtake_PlayerCar
                 child.GetComponent<Renderer>().material = tempMaterial;
             }
         }
+        if (selectedBodyMaterial != BodyMaterial)
+        {
+            Object.Destroy(selectedBodyMaterial);
+        }
         selectedBodyMaterial = tempMaterial;
     }
 

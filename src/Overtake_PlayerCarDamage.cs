@@ -81,8 +81,11 @@ public class Overtake_PlayerCarDamage : MonoBehaviour
 
         if (count < 3)
         {
+            if (tireOnGround)
+            {
+                Invoke("EndGameCheck",3f);
+            }
             tireOnGround = false;
-            Invoke("EndGameCheck",3f);
         }
         else
         {

@@ -91,6 +91,12 @@ public class PlayerProfile
     {
         OwnCarIndex.Clear();
         OwnCarIndex.Add(0);
+        CarBodySkinIndex.Add(0);
+        CarBodyColorIndex.Add(0);
+        CarRimSkinIndex.Add(0);
+        CarRimColorIndex.Add(0);
+        CarGlassSkinIndex.Add(0);
+        CarGlassColorIndex.Add(0);
 
         using (BinaryWriter writer = new BinaryWriter(File.Open(filePath + fileName, FileMode.Create)))
         {

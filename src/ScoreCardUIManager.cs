@@ -69,7 +69,7 @@ public class ScoreCardUIManager : MonoBehaviour {
 
 		achMgr = gameManager.Achievements;
 
-		TotalCredit.text = gameManager.Profile.Credit.ToString("##");
+		TotalCredit.text = gameManager.Profile.Credit.ToString("0");
 
 		coinAudioSource = gameObject.AddComponent<AudioSource>();
 		coinAudioSource.clip = CoinSound;
@@ -123,7 +123,7 @@ public class ScoreCardUIManager : MonoBehaviour {
 	}
 
 	IEnumerator UpdateXP() {
-		XPEarned.text = gameManager.Profile.XP.ToString("##");
+		XPEarned.text = gameManager.Profile.XP.ToString("0");
 
 		currentXPAch = achMgr.GetCurrentXPAchievement(gameManager.StartXP);
 		nextXPAch = achMgr.GetNextXPAchievement(currentXPAch);
@@ -174,7 +174,7 @@ public class ScoreCardUIManager : MonoBehaviour {
 	}
 
 	IEnumerator UpdateDistance() {
-		DistanceEarned.text = gameManager.Profile.TotalDistance.ToString("#.## KM");	
+		DistanceEarned.text = gameManager.Profile.TotalDistance.ToString("0.## KM");	
 
 		currentDistanceAch = achMgr.GetCurrentDistanceAchievement(gameManager.StartDistance);
 		nextDistanceAch = achMgr.GetNextDistanceAchievement(currentDistanceAch);
@@ -224,7 +224,7 @@ public class ScoreCardUIManager : MonoBehaviour {
 	}
 
 	IEnumerator UpdateOvertakes() {
-		OvertakesEarned.text = gameManager.Profile.TotalOvertakes.ToString("##");	
+		OvertakesEarned.text = gameManager.Profile.TotalOvertakes.ToString("0");	
 
 		currentOvertakesAch = achMgr.GetCurrentOvertakesAchievement(gameManager.StartOvertakes);
 		nextOvertakesAch = achMgr.GetNextOvertakesAchievement(currentOvertakesAch);
@@ -274,7 +274,7 @@ public class ScoreCardUIManager : MonoBehaviour {
 	}
 
 	IEnumerator UpdateSpeed() {
-		MaxSpeed.text = gameManager.MaxSpeed.ToString("## KM/h");	
+		MaxSpeed.text = gameManager.MaxSpeed.ToString("0 KM/h");	
 
 		currentSpeedAch = achMgr.GetCurrentSpeedAchievement(gameManager.OldMaxSpeed);
 		nextSpeedAch = achMgr.GetNextSpeedAchievement(currentSpeedAch);
@@ -355,7 +355,7 @@ public class ScoreCardUIManager : MonoBehaviour {
 					if(CreditText)
 						CreditText.text = CreditMsg + "500";
 				}
-				else {
+				else if(CreditText) {
 					CreditText.text = "Sorry, something happened. Please try again later.";
 				}
 			});

@@ -328,7 +328,7 @@ public class TrackBuilder : MonoBehaviour
 
 		if(gameManager != null)
 		{
-			if(gameManager.TotalDistance > totalDistance + 1f && !wrongWay.IsHeadingWrongWay)
+			if(gameManager.TotalDistance > totalDistance + 1f && (wrongWay == null || !wrongWay.IsHeadingWrongWay))
 			{
 				totalDistance = gameManager.TotalDistance +  Vector3.Distance(playerCarLastPosition, CarObj.transform.position);
 			}
@@ -339,7 +339,7 @@ public class TrackBuilder : MonoBehaviour
 			gameManager.TotalTime = totalTime;
 			this.playerCarLastPosition = CarObj.transform.position;
 
-			unlockAch.Update(gameManager.Profile.XP + ((gameManager.TotalDistance/gameManager.TotalTime)*(totalDistance/(1000f))*2f),
+			unlockAch.Update(gameManager.Profile.XP + (gameManager.TotalTime > 0 ? (gameManager.TotalDistance/gameManager.TotalTime)*(totalDistance/(1000f))*2f : 0),
 			                 gameManager.Profile.TotalDistance + (gameManager.TotalDistance/1000f),
 			                 gameManager.MaxSpeed,
 			                 gameManager.Profile.TotalOvertakes + gameManager.Overtakes);
@@ -476,6 +476,8 @@ public class TrackBuilder : MonoBehaviour
 		gameManager.AdsManager.ShowVideoAd((success) =>
 		                                   
 		                                   {
+			if(!success)
+				return;
 			RepairMenu.SetActive(false);
 			ResumeMenu.SetActive(true);
 			ResetCarAndDamage();

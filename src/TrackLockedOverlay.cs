@@ -19,6 +19,9 @@ public class TrackLockedOverlay : MonoBehaviour
 			profile = Overtake_GameManager.GetInstance().Profile;
 		}
 
+		if(profile == null)
+			return;
+
 		if(profile.IsTrackUnlocked(TrackIndex))
 		{
 			UnlockedImage.SetActive(true);

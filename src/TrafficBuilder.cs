@@ -101,7 +101,7 @@ public class TrafficBuilder : MonoBehaviour
 		
 		
 		
-		while(hCounter < hCapacity)
+		while(hCounter < hCapacity && this.Vehicles.Count < MaxAllowCars)
 		{
 			vCounter = 0;
 			randomeVehicleType.Clear();

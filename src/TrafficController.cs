@@ -107,7 +107,7 @@ public class TrafficController : MonoBehaviour {
             {
                 lastTileIndex = trackRef.TrackTileIndex;
                 if (nextPosition == Vector3.zero ||
-                    Vector3.Dot(transform.forward * directionFactor, nextPosition) > 0)
+                    Vector3.Dot(transform.forward * directionFactor, nextPosition - transform.position) < 0)
                 {
 
                     nextPosition = TrackBuilder.Instance.GetNextLinePosition(trackRef.TrackTileIndex, LineNumber, currentPositonIndex, out currentPositonIndex);

@@ -97,6 +97,10 @@ public class TrafficManager : MonoBehaviour
             {
                 Debug.Log("Current interface before calling disable is " + currentTrackInterfaceNum);
                 DisableVehicles(currentTrackInterfaceNum - 5);
+                for (int skipped = currentTrackInterfaceNum - 4; skipped < playerController.CurrentInterfaceNum - 5; skipped++)
+                {
+                    DisableVehicles(skipped);
+                }
             }
 
             SetVehicleSpeed(playerController.CurrentInterfaceNum);

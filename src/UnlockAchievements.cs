@@ -35,6 +35,9 @@ public class UnlockAchievements
         if (!gameManager.GPGSMgr.IsLogin())
             return;
 
+        if (achMgr == null)
+            Init();
+
         if (xp >= nextXPAch.RequiredPoints)
         {
             UnlockAchievement(nextXPAch.GGSId);

@@ -323,7 +323,14 @@ public class MenuTests : GameTest
         RaceToScoreCard();
         Assert.Empty(Social.ReportedScores);
         Assert.Empty(Social.ReportedProgress);
-        Do("ScoreCardUIManager.BackToMainMenu", "MenuManager.ShowMenu SettingsPanel", "SettingsUIManager.SignIn");
+
+        // Signed out as the race starts, signed in during it: its achievements still unlock.
+        Do("ScoreCardUIManager.BackToMainMenu", "TrackUIEventManager.SelectTrack 0", "CustomizationUIEventManager.StartRacing",
+           "Overtake_ControlOptions.StartRacing");
+        Game.GPGSMgr.Authenticate(null);
+        Do("300");
+        Assert.Contains("ACH_SPEED_0", Social.ReportedProgress.Keys);
+        Do("TrackBuilder.MainMenu", "MenuManager.ShowMenu SettingsPanel", "SettingsUIManager.SignOut", "SettingsUIManager.SignIn");
         Assert.True(!Active("SignInButton") && Active("SignOutButton"));
 
         RaceToScoreCard();
@@ -339,10 +346,10 @@ public class MenuTests : GameTest
         Overtake_Profile p = Game.Profile;
         AchievementsManager a = Game.Achievements;
         Assert.True(p.XP > 0);
-        Assert.Equal(p.XP.ToString("##"), TextOf("XPEarned"));
-        Assert.Equal(p.TotalDistance.ToString("#.## KM"), TextOf("DistanceEarned"));
-        Assert.Equal(p.TotalOvertakes.ToString("##"), TextOf("OvertakesEarned"));
-        Assert.Equal(p.MaxSpeed.ToString("## KM/h"), TextOf("MaxSpeed"));
+        Assert.Equal(p.XP.ToString("0"), TextOf("XPEarned"));
+        Assert.Equal(p.TotalDistance.ToString("0.## KM"), TextOf("DistanceEarned"));
+        Assert.Equal(p.TotalOvertakes.ToString("0"), TextOf("OvertakesEarned"));
+        Assert.Equal(p.MaxSpeed.ToString("0 KM/h"), TextOf("MaxSpeed"));
         Action<string, Overtake_Achievement, Func<Overtake_Achievement, Overtake_Achievement>> tiers = (kind, current, next) =>
         {
             Assert.Equal(current.Name + "(" + current.RequiredPoints.ToString("##") + ")", TextOf(kind + "Current"));

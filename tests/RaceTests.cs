@@ -152,6 +152,16 @@ public class RaceTests : GameTest
     public void FlippedCarEndsTheRaceAfterThreeSeconds()
     {
         StartRace();
+        // Tipped over twice, briefly: each tip counts only while it lasts.
+        Car.transform.rotation = Quaternion.Euler(0, 0, 180);
+        Do("60");
+        Stop();
+        Do("150");
+        Car.transform.rotation = Quaternion.Euler(0, 0, 180);
+        Do("5");
+        Stop();
+        Do("200");
+        Assert.Equal("Highway", Application.loadedLevelName);
         Car.transform.rotation = Quaternion.Euler(0, 0, 180);
         Do("170");
         Assert.Equal("Highway", Application.loadedLevelName);
