@@ -89,7 +89,7 @@ public class GI_SceneManager_NextTournament : MonoBehaviour
         {
             TournamentNameInterpolator += TournamentNameAnimSpeed * Time.deltaTime;
             TournamentNameText.position = Vector3.Lerp(TournamentNameSourcePos, TournamentNameTargetPos, TournamentNameAnimCurve.Evaluate(TournamentNameInterpolator));
-            bTournamentNameDone = true;
+            bTournamentNameDone = false;
         }
 
         if (NextTournamentText != null && NextTournamentInterpolator <= 1.0f)
