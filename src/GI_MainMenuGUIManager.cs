@@ -351,7 +351,7 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 			if (QualitySettings.GetQualityLevel() > 1)
 			{
 				QualitySettings.shadowDistance = 
-					(float)GUI.HorizontalSlider(Options_ShadowSlider_ScreenRect, 
+					GUI.HorizontalSlider(Options_ShadowSlider_ScreenRect, 
 					                            QualitySettings.shadowDistance, 
 					                            0, 
 					                            250);
@@ -364,7 +364,7 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 			// Mirror Quality
 			GUI.Box(Options_MirrorQualityBoxHeader_ScreenRect, "Rear View Mirror Quality", "Table Sub Header");
 			GUI.Box(Option_MirrorQualityBox_ScreenRect, string.Empty, "TextArea");
-			int MirrorPref = (int)PlayerPrefs.GetInt("Mirror Quality", 0);
+			int MirrorPref = PlayerPrefs.GetInt("Mirror Quality", 0);
 			switch (MirrorPref)
 			{
 			case (int)GI_MirrorQuality.Off :
@@ -415,7 +415,7 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 			GUI.Box(Options_ParticleComplexityBoxHeader_ScreenRect, "Particle Effects Complexity %", "Table Sub Header");
 			GUI.Box(Options_ParticleComplexityBox_ScreenRect, string.Empty, "Tab");
 			PlayerPrefs.SetInt("Particle Complexity", (int)GUI.HorizontalSlider(Options_ParticleComplexitySlider_ScreenRect, 
-				                                                                   (float)PlayerPrefs.GetInt("Particle Complexity", 100), 
+				                                                                   PlayerPrefs.GetInt("Particle Complexity", 100), 
 				                                                                   0, 
 				                                                                   100));
 
@@ -542,7 +542,7 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 			          "Info Text");
 
 			int isWheel = PlayerPrefs.GetInt("Is Wheel", 0);
-			bool isBoolWheel = isWheel == 0 ? false : true;
+			bool isBoolWheel = isWheel != 0;
         	PlayerPrefs.SetInt("Is Wheel", GUI.Toggle(new Rect(950, 516 + offset, 80, 50), isBoolWheel, isBoolWheel ? "Yes" : "No") ? 1 : 0);
 
 			GUI.Label(new Rect(550, 576 + offset, 380, 100), 

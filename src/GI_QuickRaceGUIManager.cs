@@ -58,12 +58,12 @@ public class GI_QuickRaceGUIManager  : MonoBehaviour
 	      else
 	      {
 	      	//just full
-	      	CurrentScreenHeight = (float)Screen.height;
+	      	CurrentScreenHeight = Screen.height;
 	      	Offset = 0;
 	      }
 	     if(BackgroundTexture)
 	     {
-		      Rect BackgroundRect = new Rect( 0.0f, Offset, (float)Screen.width, CurrentScreenHeight );
+		      Rect BackgroundRect = new Rect( 0.0f, Offset, Screen.width, CurrentScreenHeight );
 		      GUI.DrawTexture(BackgroundRect, BackgroundTexture);
 		 }
 	 

@@ -34,7 +34,7 @@ public class GI_RaceCamera_Trigger : MonoBehaviour {
     }
 
     public bool HasExpired() {
-        return Triggerer == null ? true : false;
+        return Triggerer == null;
     }
 
     public void Expire() {

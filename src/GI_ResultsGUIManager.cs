@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 [ExecuteInEditMode]
 public class GI_ResultsGUIManager : MonoBehaviour {
@@ -119,7 +118,7 @@ public class GI_ResultsGUIManager : MonoBehaviour {
 		if (FitMode == GI_GUIResultsFitMode.Offset) {
 			GUIBoundsHeight = 1280 * (Screen.width / 1920.0f);
 			
-			Offset = ((float)Screen.height - GUIBoundsHeight) / 2.0f;
+			Offset = (Screen.height - GUIBoundsHeight) / 2.0f;
 		} else {
 			GUIBoundsHeight = Screen.height;
 			

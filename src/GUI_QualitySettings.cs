@@ -76,7 +76,7 @@ private Rect			ExtremeGraphics_SreenRect = new Rect(580f, 360f, 250f, 93f);
 			QualitySettings.SetQualityLevel(0);
 
 		    // Sleep timeout - Never dim the screen.
-		    Screen.sleepTimeout = -1;
+		    Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			
 			if (this.gameManager != null)
 			{
@@ -91,7 +91,7 @@ private Rect			ExtremeGraphics_SreenRect = new Rect(580f, 360f, 250f, 93f);
 			QualitySettings.SetQualityLevel(QualitySettings.names.Length-1);
 
 		    // Sleep timeout - Never dim the screen.
-		    Screen.sleepTimeout = -1;
+		    Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			
 			if (this.gameManager != null)
 			{

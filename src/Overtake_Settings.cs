@@ -101,8 +101,8 @@ public  class Overtake_Settings
             try
             {
                 writer.Write(Overtake_Encryption.EncryptedText(RunCount.ToString()));
-                writer.Write((float) SteeringSensitivity);
-                writer.Write((float) SoundVolume);
+                writer.Write(SteeringSensitivity);
+                writer.Write(SoundVolume);
                 writer.Write(GraphicsQuality);
                 writer.Write(Overtake_Encryption.EncryptedText(IsAdsFree.ToString()));
                 writer.Write(LastBannerAdNetwork);
