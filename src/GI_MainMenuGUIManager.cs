@@ -274,8 +274,8 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 			// V-Sync
 			GUI.Box(Options_VSyncBoxHeader_ScreenRect, "V-Sync Enabled", "Table Sub Header");
 			GUI.Box(Options_VSyncBox_ScreenRect, string.Empty, "TextArea");
-			int bValue = QualitySettings.vSyncCount;
-			if (bValue > 0)
+			int vSyncCount = QualitySettings.vSyncCount;
+			if (vSyncCount > 0)
 			{
 				GUI.Label(Options_VSyncYES_ScreenRect, "Yes", "Selected Table Row");
 				GUI.Label(Options_VSyncNO_ScreenRect, "No", "Table Row");
@@ -477,9 +477,9 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 			Rect AxisButtonRect = new Rect(950, 540, 246, 40);
 			Rect ButtonButtonRect = new Rect(950, 582, 246, 40);
 			Rect TriggerButtonRect = new Rect(950, 624, 246, 40);
-			Rect QualityModeBox = new Rect(948, 541, 250, 126);
+			Rect ThrottleModeBox = new Rect(948, 541, 250, 126);
 
-			GUI.Box(QualityModeBox, string.Empty, "TextArea");
+			GUI.Box(ThrottleModeBox, string.Empty, "TextArea");
 			
 			int ThrottleMode = PlayerPrefs.GetInt("Throttle Mode", 0);
 			if (ThrottleMode == 0)

@@ -359,12 +359,12 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
 
         Transform iTransform = gObject.transform;
         GI_RaceDriverAbstractController driver = gObject.GetComponent<GI_RaceDriverAbstractController>();
-        Car rigidBody = gObject.GetComponent<Car>();
+        Car car = gObject.GetComponent<Car>();
 
-        if (rigidBody != null && driver != null && iTransform != null)
+        if (car != null && driver != null && iTransform != null)
         {
             int driverLine = driver.GetCurrentRaceLine();
-            float velocity = Mathf.Max(Vector3.Dot(MyTransform.forward, rigidBody.GetComponent<Rigidbody>().velocity) * GI_Math.MPSTOMPH, 0f);
+            float velocity = Mathf.Max(Vector3.Dot(MyTransform.forward, car.GetComponent<Rigidbody>().velocity) * GI_Math.MPSTOMPH, 0f);
             float distance = Vector3.Distance(iTransform.position, MyTransform.position);
 
             if (distance < 200f)
@@ -1158,11 +1158,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                     {
                         if (LaneInfo.CarCount > 0)
                         {
-                            float numCarsCount = LaneInfo.CarSpeedSum / LaneInfo.CarCount;
+                            float averageLaneSpeed = LaneInfo.CarSpeedSum / LaneInfo.CarCount;
 
-                            if (numCarsCount < TargetSpeed)
+                            if (averageLaneSpeed < TargetSpeed)
                             {
-                                TargetSpeed = numCarsCount;
+                                TargetSpeed = averageLaneSpeed;
 
                                 if (TargetSpeed < 0f)
                                 {
@@ -1172,7 +1172,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                         }
                     }
 
-                    var all = 999999f;
+                    var timeToContact = 999999f;
                     Vector3 heading = Vector3.zero;
                     var impendingCollision = false;
                     GameObject threatCar = null;
@@ -1205,10 +1205,10 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
 
                                 if (GI_Math.SphereSweepSphere(1.5f, oo, of, 1.5f, oa, ob, ref u0, ref u1) && u0 >= 0f)
                                 {
-                                    if (u0 < all)
+                                    if (u0 < timeToContact)
                                     {
                                         impendingCollision = true;
-                                        all = u0;
+                                        timeToContact = u0;
 
                                         heading.x = v1.x;
                                         heading.y = v1.y;
@@ -1224,22 +1224,22 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
 
                     if (impendingCollision)
                     {
-                        var speeed = (MyRigidBody.velocity * all).magnitude;
+                        var distanceToContact = (MyRigidBody.velocity * timeToContact).magnitude;
 
                         // Test same velocity vector projection collision
-                        var right = MyTransform.forward;
-                        var otherVelVector = MyRigidBody.velocity;
-                        var selfForwardComp = Vector3.Dot(right, otherVelVector);
+                        var forward = MyTransform.forward;
+                        var selfVelocity = MyRigidBody.velocity;
+                        var selfForwardComp = Vector3.Dot(forward, selfVelocity);
 
                         if (selfForwardComp > 1f)
                         {
-                            var otherForwardComp = Vector3.Dot(right, threatCar.GetComponent<Rigidbody>().velocity);
+                            var otherForwardComp = Vector3.Dot(forward, threatCar.GetComponent<Rigidbody>().velocity);
                             var deltaVel = (selfForwardComp - otherForwardComp) * 2.2369363f;
 
                             if (deltaVel > 0f)
                             {
                                 // Slow down
-                                var alpha = 1f - Mathf.Clamp01(speeed / 70f);
+                                var alpha = 1f - Mathf.Clamp01(distanceToContact / 70f);
                                 TargetSpeed -= deltaVel * alpha;
 
                                 if (TargetSpeed < 0f)
@@ -1256,7 +1256,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                         var leftDriver = leftThreat.tiGameObject.GetComponent<GI_RaceDriverAbstractController>();
                         var leftCar = leftThreat.tiGameObject.GetComponent<Car>();
 
-                        Vector3 threatLocalAttitude = MyTransform.InverseTransformPoint(leftTransform.position);
+                        Vector3 threatLocalPosition = MyTransform.InverseTransformPoint(leftTransform.position);
                         var field_distDot = Vector3.Dot(CurrentTarget.Position - MyTransform.position, TrackData.Direction);
                         var car_distDot = Vector3.Dot(CurrentTarget.Position - leftTransform.position, TrackData.Direction);
 
@@ -1265,14 +1265,14 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                         {
                             if (car_distDot < field_distDot)
                             {
-                                if (threatLocalAttitude.z > 0f && threatLocalAttitude.z < 30f && Mathf.Abs(threatLocalAttitude.x) > 4f)
+                                if (threatLocalPosition.z > 0f && threatLocalPosition.z < 30f && Mathf.Abs(threatLocalPosition.x) > 4f)
                                 {
                                     var genericNewSpeed = leftCar.GetCurrentMPH();
 
                                     if (genericNewSpeed < TargetSpeed)
                                     {
                                         float genericSpeedDiff = TargetSpeed - genericNewSpeed / 4f;
-                                        var genericAlpha = 1f - Mathf.Clamp01(threatLocalAttitude.z / 30f);
+                                        var genericAlpha = 1f - Mathf.Clamp01(threatLocalPosition.z / 30f);
                                         TargetSpeed -= genericSpeedDiff * genericAlpha;
 
                                         if (TargetSpeed < 0f)
@@ -1284,7 +1284,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                             }
                             else
                             {
-                                if (threatLocalAttitude.z > -0.3f && threatLocalAttitude.z < 0f && Mathf.Abs(threatLocalAttitude.x) > 4f)
+                                if (threatLocalPosition.z > -0.3f && threatLocalPosition.z < 0f && Mathf.Abs(threatLocalPosition.x) > 4f)
                                 {
                                     overrideLeftWall = true;
                                 }
@@ -1315,7 +1315,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                         Transform rightTransform = rightThreat.tiGameObject.transform;
                         var rightDriver = rightThreat.tiGameObject.GetComponent<GI_RaceDriverAbstractController>();
 
-                        Vector3 threatLocalAttitude = MyTransform.InverseTransformPoint(rightTransform.position);
+                        Vector3 threatLocalPosition = MyTransform.InverseTransformPoint(rightTransform.position);
                         var rightCar = rightThreat.tiGameObject.GetComponent<Car>();
 
                         var field_distDot = Vector3.Dot(CurrentTarget.Position - MyTransform.position, TrackData.Direction);
@@ -1326,14 +1326,14 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                         {
                             if (car_distDot < field_distDot)
                             {
-                                if (threatLocalAttitude.z > 0f && threatLocalAttitude.z < 30f && Mathf.Abs(threatLocalAttitude.x) > 4f)
+                                if (threatLocalPosition.z > 0f && threatLocalPosition.z < 30f && Mathf.Abs(threatLocalPosition.x) > 4f)
                                 {
                                     var genericNewSpeed = rightCar.GetCurrentMPH();
 
                                     if (genericNewSpeed < TargetSpeed)
                                     {
                                         float genericSpeedDiff = TargetSpeed - genericNewSpeed / 4f;
-                                        var genericAlpha = 1f - Mathf.Clamp01(threatLocalAttitude.z / 30f);
+                                        var genericAlpha = 1f - Mathf.Clamp01(threatLocalPosition.z / 30f);
                                         TargetSpeed -= genericSpeedDiff * genericAlpha;
 
                                         if (TargetSpeed < 0f)
@@ -1345,7 +1345,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                             }
                             else
                             {
-                                if (threatLocalAttitude.z > -0.3f && threatLocalAttitude.z < 0f && Mathf.Abs(threatLocalAttitude.x) > 4f)
+                                if (threatLocalPosition.z > -0.3f && threatLocalPosition.z < 0f && Mathf.Abs(threatLocalPosition.x) > 4f)
                                 {
                                     overrideRightWall = true;
                                 }
@@ -1775,10 +1775,10 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
             // Determine laps
             if (CurrentInterfaceNum == 0 && TrackManager.IncreaseLap(TrackManagerID) && !FinishedRace)
             {
-                GI_RaceTrackManager_CompetitorInfo otherDriver = TrackManager.GetCompetitorInfo(TrackManagerID);
-                DispatchGUIMessage(otherDriver.GetDriverName() + 
+                GI_RaceTrackManager_CompetitorInfo driverInfo = TrackManager.GetCompetitorInfo(TrackManagerID);
+                DispatchGUIMessage(driverInfo.GetDriverName() + 
                                    " has finished the race in " + 
-                                   GI_StringUtility.FormatPosition(otherDriver.GetFinalPosition()) + 
+                                   GI_StringUtility.FormatPosition(driverInfo.GetFinalPosition()) + 
                                    " position!", 
                                    5f);
 

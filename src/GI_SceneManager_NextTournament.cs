@@ -82,25 +82,25 @@ public class GI_SceneManager_NextTournament : MonoBehaviour
     //------------------------------------------------------------------------
     void Update()
     {
-        bool bTournamentNameDone = true;
+        bool bTextDone = true;
 
         // Animate the names into view
         if (TournamentNameText != null && TournamentNameInterpolator <= 1.0f)
         {
             TournamentNameInterpolator += TournamentNameAnimSpeed * Time.deltaTime;
             TournamentNameText.position = Vector3.Lerp(TournamentNameSourcePos, TournamentNameTargetPos, TournamentNameAnimCurve.Evaluate(TournamentNameInterpolator));
-            bTournamentNameDone = false;
+            bTextDone = false;
         }
 
         if (NextTournamentText != null && NextTournamentInterpolator <= 1.0f)
         {
             NextTournamentInterpolator += NextTournamentAnimSpeed * Time.deltaTime;
             NextTournamentText.position = Vector3.Lerp(NextTournamentSourcePos, NextTournamentTargetPos, NextTournamentAnimCurve.Evaluate(NextTournamentInterpolator));
-            bTournamentNameDone = false;
+            bTextDone = false;
         }
 
         // If the text is done animating, flash the "Press any key" object
-        if (bTournamentNameDone && PressAnyKeyObject != null)
+        if (bTextDone && PressAnyKeyObject != null)
         {
             BlinkTimer += Time.deltaTime;
             if (BlinkTimer > BlinkRate)

@@ -108,10 +108,10 @@ public class GI_SceneManager_QuickRace : MonoBehaviour
                     }
 
                     // Turn the overlay text on only if the race is locked
-                    Transform textMesh = newPhoto.transform.FindChild("Overlay Text");
-                    if (textMesh != null)
+                    Transform overlayText = newPhoto.transform.FindChild("Overlay Text");
+                    if (overlayText != null)
                     {
-                        textMesh.gameObject.SetActive(race.Locked);
+                        overlayText.gameObject.SetActive(race.Locked);
                     }
                 }
 

@@ -103,14 +103,14 @@ public class GI_SceneManager_Woodland_MainMenu : MonoBehaviour {
 			return;
 		}
 		
-		int WeatherInt			= UnityEngine.Random.Range( 0, 2 );
-		int TimeInt				= UnityEngine.Random.Range( 0, 2 );
 		int VisInt				= UnityEngine.Random.Range( 0, 2 );
+		int TimeInt				= UnityEngine.Random.Range( 0, 2 );
+		int WeatherInt			= UnityEngine.Random.Range( 0, 2 );
 		
-		TrackManager.Weather		= ( GI_RaceTrackManager_Weather )VisInt;
+		TrackManager.Weather		= ( GI_RaceTrackManager_Weather )WeatherInt;
 		if ( CameraChangeCount > 12 )
 		{
-			TrackManager.Visibility	= ( GI_RaceTrackManager_Visibility )WeatherInt;
+			TrackManager.Visibility	= ( GI_RaceTrackManager_Visibility )VisInt;
 		}
 		TrackManager.TimeOfDay		= ( GI_RaceTrackManager_TimeOfDay )TimeInt;
 	}

@@ -193,8 +193,8 @@ public class TrafficManager : MonoBehaviour
                     VehiclePool[counter][counter1].RaceTrackInterfaceIndex <= currentInterfaceIndex + 3 && 
                     VehiclePool[counter][counter1].IsEnabled == true)
                 {
-                    TrafficController playerController = VehiclePool[counter][counter1].GameObj.GetComponent<TrafficController>();
-                    if(playerController != null)
+                    TrafficController trafficController = VehiclePool[counter][counter1].GameObj.GetComponent<TrafficController>();
+                    if(trafficController != null)
                     {
 
                     }
