@@ -37,8 +37,7 @@ public class CarSphereTrigger : CarTriggerBase {
 		// I can only assert priority is the car is in front of me
 		Transform OtherTransform = other.transform.parent;
 		Vector3 pt = OtherTransform.InverseTransformPoint(MyTransform.position);
-		float dot = pt.z;
-		if(dot < 0.0f) { return; }
+		if(pt.z < 0.0f) { return; }
 		
 		// I'm on an intersect course with a normal car, so manage speed
 		((GI_RaceDriverAIController)OtherController).SetNavigationMode(GI_RaceDriverNavigationMode.SpeedAveraging);		

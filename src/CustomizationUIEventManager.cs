@@ -245,7 +245,7 @@ public class CustomizationUIEventManager : MonoBehaviour
             NotEnoughCreditStatePanel.SetActive(false);
 
             ConfirmationStateCARCR.text = totalCarCR.ToString();
-            ConfirmationStateCusCR.text = totalCustomizationCR.ToString(); ;
+            ConfirmationStateCusCR.text = totalCustomizationCR.ToString();
         }
     }
 

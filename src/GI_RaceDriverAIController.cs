@@ -858,8 +858,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                         distPerpNegZ = avoidancePointRight - perpNegZ;
                         closestPoint = distPerpNegZ.sqrMagnitude;
 
-                        var distPosPosZ = avoidancePointRight - perpPosZ;
-                        tempClosestPoint = distPosPosZ.sqrMagnitude;
+                        distPerpPosZ = avoidancePointRight - perpPosZ;
+                        tempClosestPoint = distPerpPosZ.sqrMagnitude;
 
                         if (tempClosestPoint < closestPoint)
                         {
@@ -1516,8 +1516,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
 
         var currentForward = new Vector3(MyTransform.forward.x, 0f, MyTransform.forward.z);
         Vector3 temp = Vector3.Cross(currentForward.normalized, VectorToTarget);
-        var steerMod = 0f;
-        steerMod = temp.magnitude;
+        var steerMod = temp.magnitude;
 
         if (temp.y < 0f)
         {

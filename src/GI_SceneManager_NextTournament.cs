@@ -57,7 +57,7 @@ public class GI_SceneManager_NextTournament : MonoBehaviour
         if (NextTournamentText != null)
         {
             startTransform = NextTournamentText;
-            NextTournamentTargetPos = new Vector3(startTransform.position.x, startTransform.position.y, startTransform.position.z);
+            NextTournamentTargetPos = startTransform.position;
             NextTournamentSourcePos = NextTournamentTargetPos + NextTournamentOffset;
             NextTournamentText.position = NextTournamentSourcePos;
         }
@@ -65,7 +65,7 @@ public class GI_SceneManager_NextTournament : MonoBehaviour
         if (TournamentNameText != null)
         {
             startTransform = TournamentNameText;
-            TournamentNameTargetPos = new Vector3(startTransform.position.x, startTransform.position.y, startTransform.position.z);
+            TournamentNameTargetPos = startTransform.position;
             TournamentNameSourcePos = TournamentNameTargetPos + TournamentNameOffset;
             TournamentNameText.position = TournamentNameSourcePos;
 

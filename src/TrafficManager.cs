@@ -158,7 +158,6 @@ public class TrafficManager : MonoBehaviour
     {
         Debug.Log("Add new car of type " + carType + " to pool at interface " + interfaceIndex);
         VehiclePoolItem item = new VehiclePoolItem();
-        TrafficController tc = gameObj.GetComponent<TrafficController>();
 
         item.GameObj = gameObj;
         item.IsEnabled = true;
