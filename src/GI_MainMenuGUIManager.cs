@@ -425,7 +425,7 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 		{
 			if (AudioManager != null)
 			{
-			// Music Listens
+			// Music Volume
 			GUI.Box(new Rect(354, 560, 220, 100), "Music", "Yellow Text Shadow");
 				GUI.Box(new Rect(350, 556, 220, 100), "Music", "Yellow Text");
 
@@ -435,7 +435,7 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 				AudioManager.SetTrackVolumeScale(GI_AudioTrack.Music, newVol);
 			}
 			
-			// Scene Listens
+			// Scene Volume
 				GUI.Box(new Rect(354, 660, 220, 100), "Scene", "Yellow Text Shadow");
 				GUI.Box(new Rect(350, 656, 220, 100), "Scene", "Yellow Text");
 			newVol = GUI.HorizontalSlider(new Rect(600, 700, 700, 100), AudioManager.GetTrackVolumeScale(GI_AudioTrack.Scene), 0, 1);
@@ -444,7 +444,7 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 				AudioManager.SetTrackVolumeScale(GI_AudioTrack.Scene, newVol);
 			}
 			
-			// Car 1 Listens
+			// Car Volume
 				GUI.Box(new Rect(354, 760, 220, 100), "Car", "Yellow Text Shadow");
 				GUI.Box(new Rect(350, 756, 220, 100), "Car", "Yellow Text");
 			newVol = GUI.HorizontalSlider(new Rect(600, 800, 700, 100), AudioManager.GetTrackVolumeScale(GI_AudioTrack.Track1), 0, 1);
@@ -453,7 +453,7 @@ public class GI_MainMenuGUIManager : MonoBehaviour {
 				AudioManager.SetTrackVolumeScale(GI_AudioTrack.Track1, newVol);
 			}
 
-			// GUI Listens
+			// GUI Volume
 				GUI.Box(new Rect(354, 860, 220, 100), "GUI", "Yellow Text Shadow");
 				GUI.Box(new Rect(350, 856, 220, 100), "GUI", "Yellow Text");
 			newVol = GUI.HorizontalSlider(new Rect(600, 900, 700, 100), AudioManager.GetTrackVolumeScale(GI_AudioTrack.UI), 0, 1);

@@ -1049,7 +1049,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController {
                             {
                                 // Go for the line that gives the most clearance
                                 var chanceFreeway = leftClosestPoint / AvoidanceWidth;
-                                // Left avoidPointance producer
+                                // Left avoidance producer
                                 if (UnityEngine.Random.value < chanceFreeway && chanceFreeway > 0.25f)
                                 {
                                     Vector3 avoidPoint = radarBounds.center - ThreatTrackData.LeftWallPlane.normal * (l - leftClosestPoint * 0.5f);
